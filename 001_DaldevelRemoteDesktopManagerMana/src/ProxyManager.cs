@@ -6,7 +6,6 @@ using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.Utils;
 using Daldevel.Utils.Linux;
 using GLib;
-using PasswordManagerAccess;
 using ProxySettings = Daldevel.RemoteDesktopManager.Business.ProxySettings;
 
 namespace Daldevel.RemoteDesktopManager.Managers

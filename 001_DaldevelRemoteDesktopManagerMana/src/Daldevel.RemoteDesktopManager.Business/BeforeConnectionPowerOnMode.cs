@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Business;
+
+/// <summary>
+/// How the host is powered on before connecting.
+/// </summary>
+public enum BeforeConnectionPowerOnMode
+{
+    None,
+    Wol,
+}

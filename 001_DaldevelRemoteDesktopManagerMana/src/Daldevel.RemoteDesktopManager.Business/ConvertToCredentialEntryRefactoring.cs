@@ -1,0 +1,5 @@
+namespace Daldevel.RemoteDesktopManager.Business;
+
+public class ConvertToCredentialEntryRefactoring : RefactoringAction
+{
+}

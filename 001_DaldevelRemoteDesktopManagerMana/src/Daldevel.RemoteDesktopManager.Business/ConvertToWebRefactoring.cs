@@ -1,0 +1,5 @@
+namespace Daldevel.RemoteDesktopManager.Business;
+
+public class ConvertToWebRefactoring : RefactoringAction
+{
+}

@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager.Business;
+
+/// <summary>
+/// The settings of a data source.
+/// </summary>
+public class DataSourceSettings
+{
+    public RiskyEvents RiskyEvents { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace Daldevel.RemoteDesktopManager.Business;
+
+/// <summary>
+/// The comment a user gives when opening a session.
+/// </summary>
+public class OpenSessionComment
+{
+}

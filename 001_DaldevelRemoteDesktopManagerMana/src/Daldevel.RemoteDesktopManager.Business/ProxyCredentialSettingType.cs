@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager.Business;
+
+/// <summary>
+/// Which credentials the proxy is given.
+/// </summary>
+public enum ProxyCredentialSettingType
+{
+    Default,
+    SpecificCredential,
+    NoAuthentication,
+}

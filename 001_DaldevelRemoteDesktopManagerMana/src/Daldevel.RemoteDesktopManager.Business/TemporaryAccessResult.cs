@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Business;
+
+/// <summary>
+/// The answer to a request for temporary access.
+/// </summary>
+public enum TemporaryAccessResult
+{
+    NotGranted,
+    SetTempAccess,
+}

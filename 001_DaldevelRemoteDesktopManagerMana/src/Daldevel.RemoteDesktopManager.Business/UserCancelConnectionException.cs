@@ -1,0 +1,10 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business;
+
+/// <summary>
+/// Thrown when the user cancels a connection at a prompt.
+/// </summary>
+public class UserCancelConnectionException : Exception
+{
+}

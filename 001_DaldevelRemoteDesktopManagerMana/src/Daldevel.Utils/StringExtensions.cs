@@ -1,0 +1,9 @@
+namespace Daldevel.Utils;
+
+public static class StringExtensions
+{
+    public static bool IsNullOrEmpty(this string text)
+    {
+        return string.IsNullOrEmpty(text);
+    }
+}
