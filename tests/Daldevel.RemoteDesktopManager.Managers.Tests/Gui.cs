@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Gtk;
@@ -18,8 +17,8 @@ internal static class Gui
 
     static Gui()
     {
-        // The library maps GtkSharp's native library names when its module starts.
-        RuntimeHelpers.RunModuleConstructor(typeof(UIService).Module.ModuleHandle);
+        // Starts the library's GTK thread, which runs what is scheduled here.
+        UIService.Invoke(() => { });
     }
 
     /// <summary>
@@ -48,26 +47,24 @@ internal static class Gui
     }
 
     /// <summary>
-    /// The label texts of the next popup window.
+    /// The label texts of the popup windows showing now.
     /// </summary>
-    public static Task<string> NextPopup()
+    public static string[] Popups()
     {
-        return Poll(() =>
-        {
-            Window popup = Window.ListToplevels().FirstOrDefault(w => w.Type == WindowType.Popup && w.Visible);
-            return popup == null ? null : string.Join("\n", Widgets(popup).OfType<Label>().Select(l => l.Text));
-        });
+        return Run(() => PopupTexts().ToArray());
+    }
+
+    /// <summary>
+    /// The label texts of the first popup window whose text holds the given text.
+    /// </summary>
+    public static Task<string> Popup(string text)
+    {
+        return Poll(() => PopupTexts().FirstOrDefault(t => t.Contains(text)));
     }
 
     public static T Run<T>(Func<T> func)
     {
-        var done = new TaskCompletionSource<T>();
-        GLib.Timeout.Add(0, () =>
-        {
-            done.SetResult(func());
-            return false;
-        });
-        return done.Task.WaitAsync(Patience).Result;
+        return UIService.Invoke(func);
     }
 
     /// <summary>
@@ -108,6 +105,12 @@ internal static class Gui
         });
 
         return found.Task;
+    }
+
+    private static IEnumerable<string> PopupTexts()
+    {
+        return Window.ListToplevels().Where(w => w.Type == WindowType.Popup && w.Visible)
+            .Select(w => string.Join("\n", Widgets(w).OfType<Label>().Select(l => l.Text)));
     }
 
     private static IEnumerable<Widget> Widgets(Container container)
