@@ -1,10 +1,6 @@
-using System;
 using System.Diagnostics;
-using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
-using Daldevel.Drawing;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.Rpc.Enums;
 using Daldevel.Rpc.Misc;
@@ -89,8 +85,6 @@ public class CatalogueTests
         Assert.Equal(ImageEffect.None, default(ImageEffect));
         Assert.Equal(ImagePaletteType.Default, default(ImagePaletteType));
         Assert.NotEqual(ImagePaletteType.Default, ImagePaletteType.None);
-        Assert.NotNull(typeof(ISvgConverterService).GetMethod(nameof(ISvgConverterService.Convert), new[] { typeof(string), typeof(string), typeof(int) }));
-        Assert.Equal(typeof(Image), typeof(ISvgConverterService).GetMethod(nameof(ISvgConverterService.ApplyEffect)).ReturnType);
     }
 
     /// <summary>

@@ -1,5 +1,3 @@
-using System;
-using System.Threading.Tasks;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -1,4 +1,3 @@
-using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Xunit;
 

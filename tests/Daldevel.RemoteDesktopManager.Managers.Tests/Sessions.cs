@@ -1,7 +1,6 @@
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Options;
-using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 
 // Options, the open engine, the default proxies and GTK are process-wide: the tests run one at a time.
