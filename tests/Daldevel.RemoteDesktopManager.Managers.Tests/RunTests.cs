@@ -158,6 +158,17 @@ public class RunTests
         Assert.True(knocks.All(k => k.Wait(5000)) && knocks[0].Result < knocks[1].Result);
     }
 
+    [Fact]
+    public void CommandLinesRunInTheGivenFolderAndWaitNoLongerThanTheTimeout()
+    {
+        string folder = Directory.CreateTempSubdirectory().FullName;
+        Environment.SetEnvironmentVariable("RUN_TESTS_NAME", "where");
+        var watch = Stopwatch.StartNew();
+        BusinessHelper.RunCommandLine("pwd > %RUN_TESTS_NAME%; sleep 5", false, folder, true, 1, false, true, false, 0);
+        Assert.InRange(watch.ElapsedMilliseconds, 900, 4000);
+        Assert.Equal(folder + "\n", File.ReadAllText(Path.Combine(folder, "where")));
+    }
+
     private static TcpListener Listen()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
