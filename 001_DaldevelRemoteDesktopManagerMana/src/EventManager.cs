@@ -126,7 +126,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         public static bool ExecuteOnAfterConnect(Connection connection, ConnectionEngine engine)
         {
-            if (CannotExecuteCommands())
+            if (CannotExecuteCommands(engine))
             {
                 LogIgnoredSessionsEvents();
                 return true;
@@ -424,7 +424,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 engine = EngineCurrencyManager.DataSourceEngine;
             }
 
-            // Inherit is treated as Allow, and Global defers to the root connection's setting.
+            // Inherit is treated as Allow, and Global defers to the root connection's setting, or
+            // allows as Inherit does when there is no root connection.
             if (engine.DataSourceSettings.RiskyEvents == Business.RiskyEvents.Inherit)
             {
                 return Business.RiskyEvents.Allow;
@@ -432,7 +433,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (engine.DataSourceSettings.RiskyEvents == Business.RiskyEvents.Global)
             {
-                return engine.RootConnection.RiskyEvents;
+                return engine.HasRootConnection ? engine.RootConnection.RiskyEvents : Business.RiskyEvents.Allow;
             }
 
             return engine.DataSourceSettings.RiskyEvents;

@@ -216,10 +216,10 @@ public static class OpenSourceManager
     /// </summary>
     private static string GetVersionFromFileName(string fileName, bool onlyShowMajorAndMinorNumbers = false)
     {
-        // The name is passed to File.Exists as given, so it is resolved against the process's
-        // current working directory, not the application folder. Started from another directory,
-        // every lookup misses and all versions come back empty.
-        if (string.IsNullOrEmpty(fileName) || !File.Exists(fileName))
+        // The name is resolved against the application folder, not the process's current working
+        // directory, so the versions show wherever the application is started from.
+        string path = string.IsNullOrEmpty(fileName) ? null : Path.Combine(AppContext.BaseDirectory, fileName);
+        if (path == null || !File.Exists(path))
         {
             return string.Empty;
         }
@@ -229,7 +229,7 @@ public static class OpenSourceManager
         // TypeInitializationException on first use.
         try
         {
-            var versionInfo = FileVersionInfo.GetVersionInfo(fileName);
+            var versionInfo = FileVersionInfo.GetVersionInfo(path);
             
             // Assemblies without a Win32 version resource can exist and still give a null or empty
             // FileVersion; these are treated the same as a missing file.

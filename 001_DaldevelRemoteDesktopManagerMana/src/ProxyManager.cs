@@ -179,9 +179,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (!String.IsNullOrEmpty(proxySettings.BypassList))
             {
-                // The custom list is split on ';' and keeps empty entries, e.g. "a;;b" gives three
-                // names. The environment and GNOME lists use ',' instead.
-                string[] bypassNames = proxySettings.BypassList.Split(new string[] { ";" }, StringSplitOptions.None);
+                // The custom list is split on ';' and drops empty entries, e.g. "a;;b" gives two
+                // names, as an empty name would bypass every host. The environment and GNOME lists
+                // use ',' instead.
+                string[] bypassNames = proxySettings.BypassList.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
 
                 webProxy = new WebProxy(address, proxySettings.BypassOnLocal, bypassNames);
             }

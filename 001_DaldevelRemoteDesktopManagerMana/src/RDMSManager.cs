@@ -108,7 +108,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         private static bool DoSendEmail(System.Net.Mail.MailMessage mailMessage, string host, int port, bool emailEnableSSL, string userName, string password)
         {
-            var smtpClient = new System.Net.Mail.SmtpClient(host, port);
+            using var smtpClient = new System.Net.Mail.SmtpClient(host, port);
             // The process's default credentials are never sent; authentication happens only when a
             // user name is given.
             smtpClient.UseDefaultCredentials = false;

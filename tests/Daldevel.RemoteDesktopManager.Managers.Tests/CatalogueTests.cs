@@ -12,16 +12,16 @@ namespace Daldevel.RemoteDesktopManager.Managers.Tests;
 public class CatalogueTests
 {
     [Fact]
-    public void LicensesKeepTheirOrderAndReadVersionsFromTheLibraryFilesHere()
+    public void LicensesKeepTheirOrderAndReadVersionsFromTheApplicationFolder()
     {
         string library = typeof(FactAttribute).Assembly.Location;
         FileVersionInfo version = FileVersionInfo.GetVersionInfo(library);
-        string folder = Directory.CreateTempSubdirectory().FullName;
-        File.Copy(library, Path.Combine(folder, "GtkSharp.dll"));
-        File.Copy(library, Path.Combine(folder, "AWSSDK.Core.dll"));
+        string json = FileVersionInfo.GetVersionInfo(Path.Combine(AppContext.BaseDirectory, "Newtonsoft.Json.dll")).FileVersion;
+        File.Copy(library, Path.Combine(AppContext.BaseDirectory, "AWSSDK.Core.dll"), true);
 
+        // Started from another folder, the versions still come from the application's files.
         string previous = Environment.CurrentDirectory;
-        Environment.CurrentDirectory = folder;
+        Environment.CurrentDirectory = Directory.CreateTempSubdirectory().FullName;
         OpenSourceLicense[] licenses;
         try
         {
@@ -35,7 +35,8 @@ public class CatalogueTests
         Assert.Equal(33, licenses.Length);
         Assert.Equal(new[] { "GtkSharp", "SkiaSharp", "Mono.Unix", "FreeRDP" }, licenses.Take(4).Select(l => l.Name));
         Assert.Equal("SSH Config File Parser", licenses[^1].Name);
-        Assert.Equal(version.FileVersion, licenses[0].Version);
+        Assert.Equal(json, licenses.Single(l => l.Name == "JSON.Net").Version);
+        Assert.NotEmpty(json);
         Assert.Equal(string.Empty, licenses[1].Version);
 
         OpenSourceLicense aws = licenses.Single(l => l.Name == "Amazon Web Services SDK");

@@ -42,6 +42,7 @@ public class EventRulesTests
         Assert.Equal(RiskyEvents.Allow, EventManager.RiskyEvents(engine));
 
         engine.DataSourceSettings.RiskyEvents = RiskyEvents.Global;
+        Assert.Equal(RiskyEvents.Allow, EventManager.RiskyEvents(engine));
         engine.RootConnection = new Connection { RiskyEvents = RiskyEvents.Execute };
         Assert.Equal(RiskyEvents.Execute, EventManager.RiskyEvents(engine));
 
@@ -82,5 +83,6 @@ public class EventRulesTests
         open.RootConnection = new Connection { RiskyEvents = RiskyEvents.Execute };
         Assert.False(EventManager.ExecuteOnConnectionInit(null));
         Assert.False(EventManager.ExecuteOnAfterDisconnect(null));
+        Assert.True(EventManager.ExecuteOnAfterConnect(null, new ConnectionEngine { DataSourceSettings = { RiskyEvents = RiskyEvents.Block } }));
     }
 }

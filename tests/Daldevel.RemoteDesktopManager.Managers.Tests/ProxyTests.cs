@@ -87,7 +87,7 @@ public class ProxyTests
     {
         var settings = new ProxySettings
         {
-            ProxySettingType = ProxySettingType.Custom, Address = "127.0.0.1", Port = 8080, BypassList = @"intranet\.example;build\.example", BypassOnLocal = true,
+            ProxySettingType = ProxySettingType.Custom, Address = "127.0.0.1", Port = 8080, BypassList = @"intranet\.example;;build\.example;", BypassOnLocal = true,
             UseSpecificCredential = true, Domain = "CORP", UserName = "jo", Password = "pw",
         };
 
