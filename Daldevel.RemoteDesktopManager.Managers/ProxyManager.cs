@@ -20,7 +20,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// One shared instance that reports every host as bypassed, so requests go direct.
         /// </summary>
-        private static HttpNoProxy NoProxy = new ProxyManager.HttpNoProxy();
+        private static HttpNoProxy NoProxy = new HttpNoProxy();
 
         public static void ApplyProxyGlobaly()
         {
@@ -35,9 +35,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     break;
                 case ProxySettingType.NoProxy:
                 {
-                    ProxyManager.HttpNoProxy noProxy = ProxyManager.NoProxy;
-                    HttpClient.DefaultProxy = (IWebProxy) noProxy;
-                    WebRequest.DefaultWebProxy = (IWebProxy) noProxy;
+                    HttpClient.DefaultProxy = NoProxy;
+                    WebRequest.DefaultWebProxy = NoProxy;
                     break;
                 }
                 case ProxySettingType.Custom:
@@ -580,11 +579,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 string host;
 
                 // IPv6 address does not use :, but uses ] to vs IPv4 address
-                int colonIdx = value.IndexOf(']');
+                int bracketIdx = value.IndexOf(']');
                 idx = value.LastIndexOf(':');
                 // The last ':' counts as a port separator only when it comes after any ']'. So
                 // "[::1]" keeps port 80, while "[::1]:8080" gets 8080.
-                if (idx == -1 || (colonIdx != -1 && idx < colonIdx))
+                if (idx == -1 || (bracketIdx != -1 && idx < bracketIdx))
                 {
                     host = value;
                 }
