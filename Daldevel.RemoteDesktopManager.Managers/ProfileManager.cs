@@ -49,19 +49,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// Start ticks for StartProfileLine are kept apart from profiles, so a line timing never
         /// overwrites an accumulated total.
         /// </summary>
-        private static readonly System.Collections.Hashtable lineProfiles = new System.Collections.Hashtable();
+        private static readonly Hashtable lineProfiles = new Hashtable();
 
         /// <summary>
         /// Holds a start tick after StartProfile, and elapsed milliseconds after StopProfile or
         /// StopProfileLine.
         /// </summary>
-        private static readonly System.Collections.Hashtable profiles = new System.Collections.Hashtable();
+        private static readonly Hashtable profiles = new Hashtable();
 
         /// <summary>
         /// Determines whether [is profiler level] [the specified option].
         /// </summary>
         /// <param name="level">The option.</param>
-        public static bool IsProfilerLevel(Daldevel.RemoteDesktopManager.ProfilerLevel level)
+        public static bool IsProfilerLevel(ProfilerLevel level)
         {
             return OptionManager.Options.IsProfilerLevel(level);
         }
@@ -71,7 +71,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         /// <param name="text">The text.</param>
         /// <param name="level">The level.</param>
-        public static void LogDebug(string text, Daldevel.RemoteDesktopManager.DebugLevel level)
+        public static void LogDebug(string text, DebugLevel level)
         {
             // Filters by debug level first, then logs at the default Debug profiler level.
             if (!OptionManager.Options.IsDebugLevel(level)) return;
@@ -85,7 +85,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         /// <param name="text">The text.</param>
         /// <param name="level">The level.</param>
-        public static void LogDebug(string text, Daldevel.RemoteDesktopManager.ProfilerLevel level = ProfilerLevel.Debug, bool indentMessage = false, bool force = false)
+        public static void LogDebug(string text, ProfilerLevel level = ProfilerLevel.Debug, bool indentMessage = false, bool force = false)
         {
 
             // Nothing is logged without a visible viewer; force only skips the stopwatch check
@@ -207,9 +207,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             // Elapsed time is int subtraction of TickCount values, which stays correct across the
             // counter's wraparound in an unchecked context for intervals under about 24.9 days.
-            var endTime = (int)profiles[name];
+            var startTime = (int)profiles[name];
 
-            profiles[name] = Environment.TickCount - endTime;
+            profiles[name] = Environment.TickCount - startTime;
         }
 
         /// <summary>
