@@ -408,7 +408,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                             return false;
                         }
 
-                        connection.Events.BeforeConnectionPromptVariable = new ValueTuple<bool, string>(true, variableResult.Variable);
+                        connection.Events.BeforeConnectionPromptVariable = (true, variableResult.Variable);
                     }
 
                     return true;
